@@ -11,7 +11,7 @@ public class Inner_Collider : MonoBehaviour {
 			col.transform.GetChild(0).gameObject.tag = "Perfect";
         }
     }
-    void OnTriggetExit(Collider col)
+    void OnTriggerExit(Collider col)
     {
 		if (col.gameObject.name == "Note_Long_End" || col.gameObject.name == "Note_Long_Start")
 			col.gameObject.tag = "Good";

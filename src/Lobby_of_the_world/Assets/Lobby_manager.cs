@@ -440,7 +440,7 @@ public class Lobby_manager : MonoBehaviour
             Destroy(Now_My_Char.gameObject);
         }
 
-        if (M_Char.KInd != MyConst.Constants.Character_Kind.Nonset)
+        if (M_Char.KInd != MyConst.Constants.Character_Kind.None)
         {
             Char_Luck.text = (M_Char.Luck * 100).ToString("##.0") + "%";
             Char_SP.text = M_Char.Max_SP.ToString();
@@ -1730,7 +1730,7 @@ public class Lobby_manager : MonoBehaviour
                 #endregion
                 #region Characters
                 case MyConst.Constants.shop_Kind.Char_BL:
-                    if (Scr_Conduit.My_Char[3].KInd == MyConst.Constants.Character_Kind.Nonset)
+                    if (Scr_Conduit.My_Char[3].KInd == MyConst.Constants.Character_Kind.None)
                     {
                         ischar = 3;
 
@@ -1764,7 +1764,7 @@ public class Lobby_manager : MonoBehaviour
                     break;
                 case MyConst.Constants.shop_Kind.Char_BR:
                     ischar = 2;
-                    if (Scr_Conduit.My_Char[2].KInd == MyConst.Constants.Character_Kind.Nonset)
+                    if (Scr_Conduit.My_Char[2].KInd == MyConst.Constants.Character_Kind.None)
                     {
                         if (Scr_Conduit.My_Char[0].Level > 34 && Scr_Conduit.My_Char[1].Level > 34)
                         {
@@ -1796,7 +1796,7 @@ public class Lobby_manager : MonoBehaviour
                     break;
                 case MyConst.Constants.shop_Kind.Char_R:
                     ischar = 1;
-                    if (Scr_Conduit.My_Char[1].KInd == MyConst.Constants.Character_Kind.Nonset)
+                    if (Scr_Conduit.My_Char[1].KInd == MyConst.Constants.Character_Kind.None)
                     {
                         if (Scr_Conduit.My_Char[0].Level > 29)
                         {

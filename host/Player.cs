@@ -1,0 +1,181 @@
+// The start: plays the part of the Unity player. It starts the game server stand-in, points the game at it, sets the
+// paths, registers one scene builder per scene, loads the asked scene and then takes a player's touches and keys as
+// typed commands (see README).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Band;
+using LarvaServer;
+using MyConst;
+using UnityEngine;
+
+public static class Player
+{
+	public static GameServer Server;
+	public static BandActivity Band;
+
+	public static int Main(string[] args)
+	{
+		Boot(args.Length > 0 ? Convert.ToInt32(args[0]) : 0);
+		string line;
+		while (!Runtime.QuitRequested && (line = Console.ReadLine()) != null)
+			Console.Write(Do(line));
+		Server?.Stop();
+		return 0;
+	}
+
+	/// <summary>A fresh player on a fresh server (or the one LARVA_SERVER names), in the given scene.</summary>
+	public static void Boot(int scene, string dataPath = null, string persistentDataPath = null)
+	{
+		Runtime.Reset();
+		Debug.Errors.Clear();
+		typeof(Constants).TypeInitializer.Invoke(null, null);
+		Server?.Stop();
+		Server = null;
+		string url = Environment.GetEnvironmentVariable("LARVA_SERVER");
+		if (string.IsNullOrEmpty(url)) { Server = new GameServer(); url = Server.Start(); }
+		Constants.Base_URL = url;
+		Application.dataPath = dataPath ?? Environment.GetEnvironmentVariable("LARVA_DATA") ?? FindAssets();
+		Application.persistentDataPath = persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Larva");
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "LarvaBeat"));
+		if (Band == null) Band = new BandActivity(Path.Combine(AppContext.BaseDirectory, "band.txt"), url + "larva3d/images/");
+		Band.SignedIn = false;
+		foreach (var f in Band.Friends.Where(f => f.Score > 0)) // the Band friends who play the game have signed in on their phones
+		{
+			Post("login", "reg_id", f.Key, "user_name", f.Name, "photo_url", f.Picture, "registration_ids", "gcm-" + f.Key);
+			Post("play_result", "member_id", f.Key, "stage_num", "0", "difficulty", "0", "score", f.Score.ToString(), "all_combo", "0", "all_perfect", "0");
+		}
+		Scenes.Register();
+		if (scene > 0) SignIn();
+		Runtime.Start(scene);
+	}
+
+	static string FindAssets()
+	{
+		for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+			if (Directory.Exists(Path.Combine(d.FullName, "src", "Assets", "Resources"))) return Path.Combine(d.FullName, "src", "Assets");
+		return Path.Combine(Directory.GetCurrentDirectory(), "src", "Assets");
+	}
+
+	static string Post(string page, params string[] fields)
+	{
+		var form = new WWWForm();
+		for (int i = 0; i < fields.Length; i += 2) form.AddField(fields[i], fields[i + 1]);
+		return new WWW(Constants.Base_URL + "larva3d/" + page + ".php", form).text;
+	}
+
+	/// <summary>What the title scene leaves behind when a player starts past it: the Band manager and a signed-in member.</summary>
+	static void SignIn()
+	{
+		Band.SignedIn = true;
+		Constants.My_ID = Band.Me.Key;
+		Constants.My_Name = Band.Me.Name;
+		Constants.My_Image_Url = Band.Me.Picture;
+		Constants.reg_id = "gcm-" + Band.Me.Key;
+		foreach (var f in Band.Friends) Constants.My_Friends.Add(new Constants.Band_User_Info(f.Key, f.Name, f.Picture));
+		Post("friend_insert", "member_id", Band.Me.Key, "friend_key", string.Join("|", Band.Friends.Select(f => f.Key)));
+		Constants.isNewbie = Post("login", "reg_id", Band.Me.Key, "user_name", Band.Me.Name, "photo_url", Band.Me.Picture, "registration_ids", Constants.reg_id) == "1#";
+		var bm = new GameObject("BandManager");
+		bm.AddComponent<Band_Manager>()._Init();
+		UnityEngine.Object.DontDestroyOnLoad(bm);
+	}
+
+	/// <summary>One typed command; returns what it prints.</summary>
+	public static string Do(string line)
+	{
+		// words; "quoted words" keep their spaces, and a command with one object takes the rest of the line
+		string[] w = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+		if (w.Length == 0) return "";
+		if (w.Length > 2 && w[0] != "send" && w[0] != "mouse") w = new[] { w[0], string.Join(" ", w.Skip(1)) };
+		GameObject go = w.Length > 1 && w[0] != "wait" && !w[0].StartsWith("key") && w[0] != "mouse" ? Find(w[1]) : null;
+		if (go == null && w.Length > 1 && (w[0] == "click" || w[0] == "press" || w[0] == "release" || w[0] == "send" || w[0] == "toggle" || w[0] == "show"))
+			return "no object " + w[1] + "\n";
+		switch (w[0])
+		{
+			case "wait": Runtime.RunSeconds(Convert.ToSingle(w[1], CultureInfo.InvariantCulture)); return "";
+			case "click":
+				if (!Touchable(go)) return w[1] + " is not touchable\n";
+				go.SendMessage("OnPress", true);
+				go.SendMessage("OnPress", false);
+				go.SendMessage("OnClick");
+				break;
+			case "press": go.SendMessage("OnPress", true); break;
+			case "release": go.SendMessage("OnPress", false); break;
+			case "send": if (!Send(go, w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null)) return "no method " + w[2] + "\n"; break;
+			case "toggle": var t = go.GetComponent<UIToggle>(); if (t == null) return w[1] + " is not a toggle\n"; t.value = !t.value; break;
+			case "key": Input.SetKey(Input.Key(w[1]), true); Runtime.Frame(); Input.SetKey(Input.Key(w[1]), false); break;
+			case "keydown": Input.SetKey(Input.Key(w[1]), true); break;
+			case "keyup": Input.SetKey(Input.Key(w[1]), false); break;
+			case "mouse": Input.mousePosition = new Vector3(Convert.ToSingle(w[1], CultureInfo.InvariantCulture), Convert.ToSingle(w[2], CultureInfo.InvariantCulture), 0); break;
+			case "show": var sb = new StringBuilder(); Show(go, 0, sb); return sb.ToString();
+			case "quit": Runtime.QuitRequested = true; return "";
+			default: return "unknown command " + w[0] + "\n";
+		}
+		Runtime.Frame();
+		return "";
+	}
+
+	/// <summary>An active object by name or path, else an inactive one.</summary>
+	public static GameObject Find(string path)
+	{
+		var go = GameObject.Find(path);
+		if (go != null) return go;
+		string[] parts = path.Split(new[] { '/' }, 2);
+		foreach (var o in Runtime.SceneObjects.Where(o => o.name == parts[0]))
+		{
+			if (parts.Length == 1) return o;
+			var t = o.transform.Find(parts[1]);
+			if (t != null) return t.gameObject;
+		}
+		return null;
+	}
+
+	static bool Touchable(GameObject go)
+	{
+		var c = go.collider;
+		return go.activeInHierarchy && (c == null || c.enabled);
+	}
+
+	static bool Send(GameObject go, string method, string arg)
+	{
+		foreach (var mb in go.GetComponents<MonoBehaviour>())
+		{
+			var m = mb.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+			if (m == null) continue;
+			object[] a = null;
+			if (arg != null)
+			{
+				Type pt = m.GetParameters()[0].ParameterType;
+				GameObject named = Find(arg);
+				a = new[] { pt == typeof(GameObject) ? named : Convert.ChangeType(arg, pt, CultureInfo.InvariantCulture) };
+			}
+			object r = m.Invoke(mb, a);
+			if (r is System.Collections.IEnumerator) mb.StartCoroutine((System.Collections.IEnumerator)r);
+			return true;
+		}
+		return false;
+	}
+
+	static void Show(GameObject go, int depth, StringBuilder sb)
+	{
+		sb.Append(' ', depth * 2).Append(go.activeSelf ? "" : "(off) ").Append(go.name);
+		foreach (var c in go.GetComponents<Component>())
+		{
+			var wd = c as UIWidget;
+			if (wd != null && !wd.enabled) sb.Append(" [hidden]");
+			if (c is UILabel) sb.Append(" \"").Append(((UILabel)c).text.Replace("\n", "\\n")).Append('"');
+			if (c is UISprite) sb.Append(" sprite=").Append(((UISprite)c).spriteName).Append(((UISprite)c).fillAmount < 1 ? " fill=" + ((UISprite)c).fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : "");
+			if (c is UITexture && ((UITexture)c).mainTexture != null) sb.Append(" texture=").Append(((UITexture)c).mainTexture.name);
+			if (c is UIToggle) sb.Append(" value=").Append(((UIToggle)c).value);
+			if (c is UIProgressBar) sb.Append(" value=").Append(((UIProgressBar)c).value.ToString("0.##", CultureInfo.InvariantCulture));
+			if (c is Collider && !((Collider)c).enabled) sb.Append(" [untouchable]");
+		}
+		sb.Append('\n');
+		if (go.activeSelf)
+			foreach (Transform ch in go.transform) Show(ch.gameObject, depth + 1, sb);
+	}
+}

@@ -1,0 +1,10 @@
+// The scene builders, one per scene index, registered with the engine stand-in.
+using UnityEngine;
+
+static partial class Scenes
+{
+	public static void Register()
+	{
+		Runtime.RegisterScene(0, Title);
+	}
+}

@@ -1,0 +1,112 @@
+// Stand-in for NGUI (the Tasharen UI kit): the widgets and layout the game's scripts use. Nothing is drawn; each
+// widget keeps what the game sets and reads (label text, sprite name and fill, colour and alpha, size, texture),
+// the progress bar, slider and scroll bar keep a value in 0..1, UIGrid lays its active children out in cells, and
+// NGUITools.AddChild instantiates a prefab under a parent (keeping Unity's "(Clone)" name, as NGUI does).
+using UnityEngine;
+
+/// <summary>What has an alpha: a widget or a panel (TweenAlpha fades it).</summary>
+public abstract class UIRect : MonoBehaviour
+{
+	public abstract float alpha { get; set; }
+}
+
+public class UIWidget : UIRect
+{
+	Color mColor = Color.white;
+	int mWidth = 100;
+	int mHeight = 100;
+
+	public Color color { get { return mColor; } set { mColor = value; } }
+	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
+	public int width { get { return mWidth; } set { mWidth = value; } }
+	public int height { get { return mHeight; } set { mHeight = value; } }
+}
+
+public class UILabel : UIWidget
+{
+	string mText = "";
+	public string text { get { return mText; } set { mText = value ?? ""; } }
+}
+
+public class UISprite : UIWidget
+{
+	string mSpriteName = "";
+	float mFillAmount = 1f;
+	public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
+	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
+}
+
+public class UITexture : UIWidget
+{
+	Texture mTexture;
+	Material mMat;
+	Rect mRect = new Rect(0f, 0f, 1f, 1f);
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+	public Material material { get { return mMat; } set { mMat = value; } }
+	public Rect uvRect { get { return mRect; } set { mRect = value; } }
+}
+
+public class UIPanel : UIRect
+{
+	float mAlpha = 1f;
+	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+}
+
+/// <summary>A bar whose value runs from 0 to 1.</summary>
+public class UIProgressBar : MonoBehaviour
+{
+	float mValue = 1f;
+	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+}
+
+public class UISlider : UIProgressBar { }
+
+public class UIScrollBar : UISlider { }
+
+/// <summary>Lays out its active children in cells, row by row (Horizontal) or column by column (Vertical).</summary>
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive = true;
+
+	void Start() { Reposition(); }
+
+	public void Reposition()
+	{
+		int x = 0, y = 0;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform t = transform.GetChild(i);
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+			float depth = t.localPosition.z;
+			t.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(cellWidth * x, -cellHeight * y, depth)
+				: new Vector3(cellWidth * y, -cellHeight * x, depth);
+			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+		}
+	}
+}
+
+public static class NGUITools
+{
+	/// <summary>Instantiates the prefab as a child of parent (at zero, unrotated, unit scale, the parent's layer).
+	/// The copy keeps Unity's name "name(Clone)": NGUI does not rename it.</summary>
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		GameObject go = Object.Instantiate(prefab) as GameObject;
+		if (go != null && parent != null)
+		{
+			Transform t = go.transform;
+			t.parent = parent.transform;
+			t.localPosition = Vector3.zero;
+			t.localRotation = Quaternion.identity;
+			t.localScale = Vector3.one;
+			go.layer = parent.layer;
+		}
+		return go;
+	}
+}

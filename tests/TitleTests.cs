@@ -1,0 +1,45 @@
+using MyConst;
+using UnityEngine;
+using Xunit;
+
+public class TitleTests
+{
+	[Fact]
+	public void T1_new_member_signs_in_and_touch_loads_the_lobby()
+	{
+		Play.Boot(0);
+		Play.Do("wait 9");
+		Assert.Contains("toggle1 value=False", Play.Show("Agree"));
+		Play.Do("toggle toggle1", "toggle toggle2", "wait 2");
+		Assert.Contains("Band_login", Play.Show("ID_Input"));
+		Play.Do("click Band_login", "wait 4");
+		Assert.DoesNotContain("Touch [hidden]", Play.Show("UI Root"));
+		Assert.True(Constants.isNewbie);
+		Assert.StartsWith("0#Larva Player?", Play.Ask("member_info", "member_id", "band_me_01"));
+		Play.Do("click Title_", "wait 1");
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
+	public void T1_known_member_is_not_new()
+	{
+		Play.Boot(0);
+		Play.Ask("login", "reg_id", "band_me_01", "user_name", "Larva Player", "photo_url", " ", "registration_ids", "x");
+		Play.Do("wait 9", "toggle toggle1", "toggle toggle2", "wait 2", "click Band_login", "wait 4");
+		Assert.False(Constants.isNewbie);
+		Assert.DoesNotContain("Touch [hidden]", Play.Show("UI Root"));
+	}
+
+	[Fact]
+	public void T2_escape_asks_to_quit()
+	{
+		Play.Boot(0);
+		Play.Do("key escape");
+		Assert.StartsWith("R_Quit", Play.Show("R_Quit"));
+		Play.Do("click Button_no");
+		Assert.StartsWith("(off) R_Quit", Play.Show("R_Quit"));
+		Play.Do("key escape", "click Button_yes");
+		Assert.True(Runtime.QuitRequested);
+	}
+}
