@@ -32,7 +32,10 @@ public static class Player
 	{
 		Runtime.Reset();
 		Debug.Errors.Clear();
-		typeof(Constants).TypeInitializer.Invoke(null, null);
+		Constants.My_ID = Constants.My_Name = Constants.My_Image_Url = Constants.reg_id = null; // what a run keeps there starts empty
+		Constants.My_Friends.Clear();
+		Constants.isNewbie = false;
+		Constants.Hardmode_Have_List = new int[11];
 		Server?.Stop();
 		Server = null;
 		string url = Environment.GetEnvironmentVariable("LARVA_SERVER");
@@ -50,14 +53,26 @@ public static class Player
 		}
 		Scenes.Register();
 		if (scene > 0) SignIn();
-		Runtime.Start(scene);
+		Runtime.Start(scene == 2 ? 1 : scene);
+		if (scene == 2) EnterGame();
+	}
+
+	/// <summary>A start at the game goes through the lobby, as the program does: once the lobby has loaded the member's
+	/// larva and data into the Conduit, its song is played at the first difficulty (easy), the lobby's only way in.</summary>
+	static void EnterGame()
+	{
+		Conduit c = null;
+		for (int i = 0; i < 600 && (c == null || !c.isInit_Char || !c.isinit_finance); i++, Runtime.Frame())
+			c = Runtime.SceneObjects.Select(o => o.GetComponent<Conduit>()).FirstOrDefault(x => x != null);
+		if (c.dif == 0) c.dif = 1;
+		Application.LoadLevel(2);
+		Runtime.Frame();
 	}
 
 	static string FindAssets()
 	{
-		for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-			if (Directory.Exists(Path.Combine(d.FullName, "src", "Assets", "Resources"))) return Path.Combine(d.FullName, "src", "Assets");
-		return Path.Combine(Directory.GetCurrentDirectory(), "src", "Assets");
+		return typeof(Player).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+			.Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "Assets").Value;
 	}
 
 	static string Post(string page, params string[] fields)
@@ -70,7 +85,6 @@ public static class Player
 	/// <summary>What the title scene leaves behind when a player starts past it: the Band manager and a signed-in member.</summary>
 	static void SignIn()
 	{
-		Band.SignedIn = true;
 		Constants.My_ID = Band.Me.Key;
 		Constants.My_Name = Band.Me.Name;
 		Constants.My_Image_Url = Band.Me.Picture;
@@ -81,6 +95,8 @@ public static class Player
 		var bm = new GameObject("BandManager");
 		bm.AddComponent<Band_Manager>()._Init();
 		UnityEngine.Object.DontDestroyOnLoad(bm);
+		Runtime.Frame(); // its start-up answers now, as on the title before signing in (not linked), so no title work reaches the scene
+		Band.SignedIn = true;
 	}
 
 	/// <summary>One typed command; returns what it prints.</summary>

@@ -26,18 +26,18 @@ public class Writer : MonoBehaviour
 		string beforeline = string.Empty;
 		if (r.iswrited)
 		{
-			 beforeline = r.read(file_name + ".txt");
+			 beforeline = File.ReadAllText(m_Path+"/"+ file_name + ".txt");
 			 iswriteable = true;
 		}
 
 		string wrtieline = nameval + ":" + timeval + "," + line + ";";
-		using (var stream = new FileStream(m_Path+"/"+ file_name + ".txt",FileMode.OpenOrCreate, FileAccess.Write))
+		using (var stream = new FileStream(m_Path+"/"+ file_name + ".txt",FileMode.Create, FileAccess.Write))
 		{
 			// Create a BinaryWriter and write the values to the file.
 			using (var writer = new BinaryWriter(stream))
 			{
 				if (iswriteable)
-					writer.Write(beforeline + wrtieline);
+					writer.Write((beforeline + wrtieline).ToCharArray());
 
 				else
 				{

@@ -59,7 +59,7 @@ namespace UnityEngine
 			Action build;
 			if (!scenes.TryGetValue(index, out build)) { Console.WriteLine("scene " + index + " has no builder yet"); return; }
 			foreach (var go in objects.ToArray())
-				if (go.transform.parent == null && !go.keep) DestroyNow(go);
+				if (go.transform.parent == null && !go.keep && !go.prefab) DestroyNow(go); // prefabs are assets: they outlive scenes
 			objects.RemoveAll(o => o.destroyed);
 			var before = new HashSet<GameObject>(objects);
 			Application.loadedLevel = index;
@@ -261,17 +261,19 @@ namespace UnityEngine
 			foreach (var ch in go.transform.children) MarkDestroyed(ch.gameObject);
 		}
 
-		// ---- physics: sphere colliders touch when their centres are closer than the sum of their radii ----
+		// ---- physics: sphere colliders touch when their centres are closer than the sum of their radii and one of
+		// them moves with a Rigidbody (on its object or a parent), as Unity's triggers need ----
 		static void Physics()
 		{
 			var all = objects.ToArray().Where(o => o.InScene && o.activeInHierarchy)
 				.SelectMany(o => o.GetComponents<SphereCollider>()).Where(s => s.enabled).ToArray();
 			var centres = all.Select(s => s.transform.TransformPoint(s.center)).ToArray();
 			var radii = all.Select(s => { var l = s.transform.lossyScale; return s.radius * Math.Max(Math.Abs(l.x), Math.Max(Math.Abs(l.y), Math.Abs(l.z))); }).ToArray();
+			var bodies = all.Select(s => { var t = s.transform; while (t != null && t.gameObject.GetComponent<Rigidbody>() == null) t = t.parent; return t != null; }).ToArray();
 			var now = new HashSet<(SphereCollider, SphereCollider)>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
-					if (all[i].gameObject != all[j].gameObject && Vector3.Distance(centres[i], centres[j]) < radii[i] + radii[j])
+					if (all[i].gameObject != all[j].gameObject && (bodies[i] || bodies[j]) && Vector3.Distance(centres[i], centres[j]) < radii[i] + radii[j])
 						now.Add((all[i], all[j]));
 			foreach (var p in now.Where(p => !contacts.Contains(p)).ToArray()) Trigger(p, "OnTriggerEnter");
 			foreach (var p in contacts.Where(p => !now.Contains(p)).ToArray())
