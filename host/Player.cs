@@ -41,11 +41,11 @@ public static class Player
 		string url = Environment.GetEnvironmentVariable("LARVA_SERVER");
 		if (string.IsNullOrEmpty(url)) { Server = new GameServer(); url = Server.Start(); }
 		Constants.Base_URL = url;
-		Application.dataPath = dataPath ?? Environment.GetEnvironmentVariable("LARVA_DATA") ?? FindAssets();
 		Application.persistentDataPath = persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Larva");
+		string data = Environment.GetEnvironmentVariable("LARVA_DATA");
+		Application.dataPath = dataPath ?? (string.IsNullOrEmpty(data) ? CopyAssets() : data);
 		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "LarvaBeat"));
-		if (Band == null) Band = new BandActivity(Path.Combine(AppContext.BaseDirectory, "band.txt"), url + "larva3d/images/");
-		Band.SignedIn = false;
+		Band = new BandActivity(Path.Combine(AppContext.BaseDirectory, "band.txt"), url + "larva3d/images/");
 		foreach (var f in Band.Friends.Where(f => f.Score > 0)) // the Band friends who play the game have signed in on their phones
 		{
 			Post("login", "reg_id", f.Key, "user_name", f.Name, "photo_url", f.Picture, "registration_ids", "gcm-" + f.Key);
@@ -69,10 +69,20 @@ public static class Player
 		Runtime.Frame();
 	}
 
-	static string FindAssets()
+	/// <summary>The player's copy of the game's data (the editor saves charts there; the repository's stay as they are):
+	/// a file of the game's is copied unless the copy is newer.</summary>
+	static string CopyAssets()
 	{
-		return typeof(Player).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+		string from = typeof(Player).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
 			.Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "Assets").Value;
+		string to = Path.Combine(Application.persistentDataPath, "Assets");
+		Directory.CreateDirectory(Path.Combine(to, "Resources"));
+		foreach (string f in Directory.GetFiles(Path.Combine(from, "Resources")))
+		{
+			string copy = Path.Combine(to, "Resources", Path.GetFileName(f));
+			if (!File.Exists(copy) || File.GetLastWriteTimeUtc(copy) < File.GetLastWriteTimeUtc(f)) File.Copy(f, copy, true);
+		}
+		return to;
 	}
 
 	static string Post(string page, params string[] fields)

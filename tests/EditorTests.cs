@@ -2,25 +2,18 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using MyConst;
 using UnityEngine;
 using Xunit;
 
 public class EditorTests
 {
-	/// <summary>The editor on a copy of the game's charts (it saves fightingLarva_easy in dataPath/Resources).</summary>
+	/// <summary>The editor on the player's fresh copy of the game's charts (it saves fightingLarva_easy in dataPath/Resources).</summary>
 	static string Boot()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "larva-editor-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(data, "Resources"));
-		foreach (string f in Directory.GetFiles(Path.Combine(FindAssets(), "Resources"), "*.txt"))
-			File.Copy(f, Path.Combine(data, "Resources", Path.GetFileName(f)));
-		Play.Boot(3, data);
-		return Path.Combine(data, "Resources", "fightingLarva_easy.txt");
+		Play.Boot(3);
+		return Path.Combine(Application.dataPath, "Resources", "fightingLarva_easy.txt");
 	}
-
-	static string FindAssets([CallerFilePath] string here = "") { return Path.Combine(Path.GetDirectoryName(here), "..", "src", "Assets"); }
 
 	/// <summary>A chart as the game's Note_Manager.set_note_list reads it: ';' entries, the first without its one leading character.</summary>
 	static string[] Entries(string chart)

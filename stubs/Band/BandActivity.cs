@@ -21,6 +21,8 @@ namespace Band
 		int page = 1;
 
 		/// <summary>Reads the settings file and becomes the current activity; pictures are served under pictureBase.</summary>
+		const string Key = "com.unity3d.player.UnityPlayer.currentActivity";
+
 		public BandActivity(string settingsFile, string pictureBase)
 		{
 			foreach (string line in File.ReadAllLines(settingsFile).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")))
@@ -29,7 +31,9 @@ namespace Band
 				var a = new Account { Key = f[0], Name = f[1], Picture = pictureBase + f[2], Score = f.Length > 3 ? Convert.ToInt32(f[3]) : 0 };
 				if (Me == null) Me = a; else Friends.Add(a);
 			}
-			AndroidJavaClass.Statics["com.unity3d.player.UnityPlayer.currentActivity"] = this;
+			object old;
+			if (AndroidJavaClass.Statics.TryGetValue(Key, out old)) Runtime.LateFrame -= ((BandActivity)old).Deliver;
+			AndroidJavaClass.Statics[Key] = this;
 			Runtime.LateFrame += Deliver;
 		}
 
