@@ -86,7 +86,6 @@ static partial class Scenes
 		lm.Gift_Manager.Less_Point = Label(gift, "Less_Point", "0/100");
 		var shake = gift.AddComponent<TweenRotation>();
 		shake.to = new Vector3(0, 0, 10);
-		shake.style = UITweener.Style.PingPong;
 		shake.duration = 0.3f;
 		shake.enabled = false;
 

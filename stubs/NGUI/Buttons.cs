@@ -1,6 +1,6 @@
 // Stand-in for NGUI (the Tasharen UI kit): the touch-driven components. UIToggle keeps an on/off value (turning one
 // option of a group on turns the other toggles of that group in the scene off; a click flips it), UIButton colours
-// its target widget by UpdateColor, UIImageButton shows its normal/pressed/disabled sprite, and UIButtonMessage sends
+// its target widget by UpdateColor, UIImageButton shows its normal or disabled sprite, and UIButtonMessage sends
 // its function name, with its own GameObject as argument, to its target on a click. The host delivers touches as
 // OnPress(true), OnPress(false) and OnClick messages to the object touched, as NGUI's UICamera does.
 using System;
@@ -78,7 +78,6 @@ public class UIImageButton : MonoBehaviour
 {
 	public UISprite target;
 	public string normalSprite = "";
-	public string pressedSprite = "";
 	public string disabledSprite = "";
 
 	/// <summary>A button is enabled while its collider is.</summary>
@@ -89,11 +88,10 @@ public class UIImageButton : MonoBehaviour
 	}
 
 	void OnEnable() { UpdateImage(); }
-	void OnPress(bool pressed) { if (pressed) SetSprite(pressedSprite); else UpdateImage(); }
 
-	void UpdateImage() { SetSprite(isEnabled ? normalSprite : disabledSprite); }
-	void SetSprite(string sprite)
+	void UpdateImage()
 	{
+		string sprite = isEnabled ? normalSprite : disabledSprite;
 		if (target != null && !string.IsNullOrEmpty(sprite)) target.spriteName = sprite;
 	}
 }
@@ -105,8 +103,6 @@ public class UIButtonMessage : MonoBehaviour
 	public GameObject target;
 	public string functionName = "";
 	public Trigger trigger = Trigger.OnClick;
-	/// <summary>Also send to every active child of the target.</summary>
-	public bool includeChildren = false;
 
 	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
 	void OnPress(bool isPressed)
@@ -117,9 +113,6 @@ public class UIButtonMessage : MonoBehaviour
 	void Send()
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
-		GameObject to = target != null ? target : gameObject;
-		if (!includeChildren) { to.SendMessage(functionName, gameObject); return; }
-		foreach (Transform t in to.GetComponentsInChildren<Transform>())
-			t.gameObject.SendMessage(functionName, gameObject);
+		(target != null ? target : gameObject).SendMessage(functionName, gameObject);
 	}
 }

@@ -63,30 +63,20 @@ public class UISlider : UIProgressBar { }
 
 public class UIScrollBar : UISlider { }
 
-/// <summary>Lays out its active children in cells, row by row (Horizontal) or column by column (Vertical).</summary>
+/// <summary>Lays out its active children one under another, a cell apart.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 
 	void Start() { Reposition(); }
 
 	public void Reposition()
 	{
-		int x = 0, y = 0;
+		int row = 0;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform t = transform.GetChild(i);
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			float depth = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, depth)
-				: new Vector3(cellWidth * y, -cellHeight * x, depth);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			if (t.gameObject.activeSelf) t.localPosition = new Vector3(0, -cellHeight * row++, t.localPosition.z);
 		}
 	}
 }

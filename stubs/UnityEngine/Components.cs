@@ -16,7 +16,6 @@ namespace UnityEngine
 				return go == null ? null : go.GetComponent<Camera>();
 			}
 		}
-		public bool orthographic = true;
 		public float orthographicSize = 1f;
 		public float fieldOfView = 60f;
 		// orthographic mapping: the screen's height spans 2 * orthographicSize world units
@@ -38,8 +37,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
-		public float volume = 1f;
 		public bool playOnAwake;
 		bool playing;
 		float position;
@@ -63,7 +60,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 	public class SphereCollider : Collider
 	{
@@ -112,14 +108,12 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;
-		public int particleCount;
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
-		public void Clear(bool withChildren) { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
+		public void Clear() { }
+		public void Clear(bool withChildren) { }
 	}
 
 	public class Animator : Behaviour

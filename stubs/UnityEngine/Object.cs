@@ -175,7 +175,6 @@ namespace UnityEngine
 			return Runtime.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { Runtime.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Runtime.StopCoroutines(this, null); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -244,7 +243,6 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
