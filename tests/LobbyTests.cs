@@ -6,16 +6,8 @@ using Xunit;
 
 public class LobbyTests
 {
-	const string Me = "band_me_01";
-
-	/// <summary>The lobby for the signed-in member (started past the title); each seed (page, fields...) reaches the
-	/// server as the member's before the lobby reads it.</summary>
-	static void Lobby(params string[][] seeds)
-	{
-		Play.Boot(1);
-		foreach (var s in seeds) Play.Ask(s[0], new[] { "member_id", Me }.Concat(s.Skip(1)).ToArray());
-		Play.Do("wait 1.5");
-	}
+	const string Me = Play.Me;
+	static void Lobby(params string[][] seeds) { Play.Lobby(seeds); }
 
 	static string[] Seed(params string[] page) { return page; }
 	static string[] Skill(int index, string key) { return Seed("member_skill_add", "skill_index", index.ToString(), "skill_key", key); }

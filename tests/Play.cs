@@ -16,6 +16,17 @@ static class Play
 		Player.Boot(scene, dataPath, tmp);
 	}
 
+	public const string Me = "band_me_01";
+
+	/// <summary>The lobby for the signed-in member (started past the title); each seed (page, fields...) reaches the
+	/// server as the member's (unless it names a member_id) before the lobby reads it.</summary>
+	public static void Lobby(params string[][] seeds)
+	{
+		Boot(1);
+		foreach (var s in seeds) Ask(s[0], (s.Contains("member_id") ? s.Skip(1) : new[] { "member_id", Me }.Concat(s.Skip(1))).ToArray());
+		Do("wait 2");
+	}
+
 	/// <summary>Runs the commands; returns what they printed.</summary>
 	public static string Do(params string[] commands) { return string.Concat(commands.Select(Player.Do)); }
 
