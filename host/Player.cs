@@ -119,6 +119,7 @@ public static class Player
 		GameObject go = w.Length > 1 && w[0] != "wait" && !w[0].StartsWith("key") && w[0] != "mouse" ? Find(w[1]) : null;
 		if (go == null && w.Length > 1 && (w[0] == "click" || w[0] == "press" || w[0] == "release" || w[0] == "send" || w[0] == "toggle" || w[0] == "show"))
 			return "no object " + w[1] + "\n";
+		if (w[0].StartsWith("key") && w.Length > 1 && Input.Key(w[1]) == KeyCode.None) return "no key " + w[1] + "\n";
 		switch (w[0])
 		{
 			case "wait": Runtime.RunSeconds(Convert.ToSingle(w[1], CultureInfo.InvariantCulture)); return "";

@@ -35,6 +35,7 @@ namespace UnityEngine
 		public static KeyCode Key(string name)
 		{
 			KeyCode k;
+			if (name.Length == 1 && char.IsDigit(name[0])) name = "Alpha" + name; // Unity's name of a number key: "1"
 			return Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
 		}
 		/// <summary>The host's part: a key goes down or up in this frame.</summary>
