@@ -32,6 +32,7 @@ public static class Player
 	{
 		Runtime.Reset();
 		Debug.Errors.Clear();
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; // the game's numbers are written with '.'
 		Constants.My_ID = Constants.My_Name = Constants.My_Image_Url = Constants.reg_id = null; // what a run keeps there starts empty
 		Constants.My_Friends.Clear();
 		Constants.isNewbie = false;
