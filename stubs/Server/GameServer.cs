@@ -147,28 +147,13 @@ namespace LarvaServer
             }
         }
 
-        /// <summary>The query string's fields, then the posted form's (url-encoded or multipart).</summary>
+        /// <summary>The posted form's fields (url-encoded, as the game's WWWForm is sent).</summary>
         static Dictionary<string, string> ReadFields(HttpListenerRequest request)
         {
             var fields = new Dictionary<string, string>(StringComparer.Ordinal);
-            string query = request.Url.Query;
-            if (query.StartsWith("?", StringComparison.Ordinal))
-                ParseUrlEncoded(query.Substring(1), fields);
-            if (!request.HasEntityBody)
-                return fields;
-            byte[] raw;
-            using (var ms = new MemoryStream())
-            {
-                request.InputStream.CopyTo(ms);
-                raw = ms.ToArray();
-            }
-            string contentType = request.ContentType ?? string.Empty;
-            string text = Encoding.UTF8.GetString(raw);
-            int b = contentType.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            if (contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && b >= 0)
-                ParseMultipart(text, contentType.Substring(b + 9).Trim().Trim('"'), fields);
-            else
-                ParseUrlEncoded(text, fields);
+            if (request.HasEntityBody)
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                    ParseUrlEncoded(reader.ReadToEnd(), fields);
             return fields;
         }
 
@@ -188,31 +173,6 @@ namespace LarvaServer
         static string Unescape(string s)
         {
             return Uri.UnescapeDataString(s.Replace('+', ' '));
-        }
-
-        static void ParseMultipart(string text, string boundary, Dictionary<string, string> fields)
-        {
-            foreach (string part in text.Split(new[] { "--" + boundary }, StringSplitOptions.None))
-            {
-                int headEnd = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                if (headEnd < 0)
-                    continue;
-                string head = part.Substring(0, headEnd);
-                int n = head.IndexOf("; name=", StringComparison.OrdinalIgnoreCase);
-                if (n < 0)
-                    continue;
-                n += 7;
-                bool quoted = n < head.Length && head[n] == '"';
-                if (quoted)
-                    n++;
-                int nEnd = quoted ? head.IndexOf('"', n) : head.IndexOfAny(new[] { ';', '\r', '\n' }, n);
-                if (nEnd < 0)
-                    nEnd = head.Length;
-                string value = part.Substring(headEnd + 4);
-                if (value.EndsWith("\r\n", StringComparison.Ordinal))
-                    value = value.Substring(0, value.Length - 2);
-                fields[head.Substring(n, nEnd - n)] = value;
-            }
         }
     }
 }
