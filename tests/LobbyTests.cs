@@ -117,10 +117,10 @@ public class LobbyTests
 	[Fact]
 	public void L4_enhance_costs_gold_raises_the_phase_and_refuses()
 	{
-		Lobby(Skill(1010, "a"), Skill(1020, "b"), Skill(1015, "c"), Money("gold", 1000));
+		Lobby(Skill(1010, "a"), Skill(1020, "b"), Skill(1015, "c"), Skill(1010, "e"), Seed("member_skill_select", "skill_list", "a"), Money("gold", 1000));
 		Play.Do("click Button_Skill", "wait 0.5", "click Skills_Grid/1", "click Button_strength"); // 1015 is +5 already
 		Assert.Contains("더 이상 강화 할 수 없습니다.", Popup());
-		Play.Do("click Skills_Grid/2", "click Button_strength", "wait 0.5", "click Smith_Info/Button_ok");
+		Play.Do("click Skills_Grid/3", "click Button_strength", "wait 0.5", "click Smith_Info/Button_ok"); // the copy of the equipped 1010
 		Assert.Contains("재료가 될 스킬을 선택해 주세요.", Popup());
 		Assert.Contains("Label_gold \"990\"", Play.Show("Smith_Info"));
 		Play.Do("click Mat_Skills/Grid/0"); // 1020: Normal on Normal
@@ -131,9 +131,11 @@ public class LobbyTests
 		Assert.Contains("textbox_level \"1\"", done);
 		Assert.Contains("label_Gold \"10\"", Play.Show("Upper"));
 		Assert.StartsWith("0#10?", Ask("member_expend_data"));
-		Assert.Matches("#1015\\?c&1011\\?\\d+&$", Play.Ask("member_skill_list", "member_id", Me)); // the material is gone
+		Assert.Matches("^0#a\\|.*#1010\\?a&1015\\?c&1011\\?\\d+&$", Play.Ask("member_skill_list", "member_id", Me)); // the material and the copy are gone
 		Play.Do("click Success_Smith/Button_ok", "click Mat_Skills/Grid/0", "click Smith_Info/Button_ok");
 		Assert.Contains("골드가 부족합니다.", Popup()); // +1 → +2 costs 1,190
+		Play.Revisit();
+		Assert.Contains("IsEquip sprite", Play.Do("click Button_Skill", "wait 0.5", "show Skills_Grid/2")); // still equipped
 		Assert.Empty(Debug.Errors);
 	}
 

@@ -27,6 +27,14 @@ static class Play
 		Do("wait 2");
 	}
 
+	/// <summary>Back in the lobby, as from a game's lobby button.</summary>
+	public static void Revisit()
+	{
+		Player.Find("Conduit").GetComponent<Conduit>().call = Constants.Call_Window.None;
+		Application.LoadLevel(1);
+		Do("wait 2");
+	}
+
 	/// <summary>Runs the commands; returns what they printed.</summary>
 	public static string Do(params string[] commands) { return string.Concat(commands.Select(Player.Do)); }
 

@@ -269,7 +269,7 @@ public class My_Skill_Manager : MonoBehaviour {
 	public MyConst.Constants.Skill_Data Select_Skill(MyConst.Constants.Skill_Data data)
 	{
         List<MyConst.Constants.Skill_Data> cd = My_Skills.FindAll(delegate(MyConst.Constants.Skill_Data correct_data){
-            return correct_data.Index == data.Index;
+            return correct_data.Key == data.Key;
         });
         cd[0].selected = true;
         return cd[0];

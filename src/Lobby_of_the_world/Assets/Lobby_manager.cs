@@ -2598,6 +2598,15 @@ public class Lobby_manager : MonoBehaviour
             option_toggles.bgm_off.value = true;
         }
 
+        if (values[3] == "1")
+        {
+            option_toggles.profile_on.value = true;
+        }
+        else
+        {
+            option_toggles.profile_off.value = true;
+        }
+
         if (values[1] == "1")
         {
             Push_On();
@@ -2618,15 +2627,6 @@ public class Lobby_manager : MonoBehaviour
         {
             Vibe_Off();
             option_toggles.vibe_off.value = true;
-        }
-
-        if (values[3] == "1")
-        {
-            option_toggles.profile_on.value = true;
-        }
-        else
-        {
-            option_toggles.profile_off.value = true;
         }
     }
 
