@@ -2,7 +2,9 @@
 // add buttons and keys, play / seek buttons, the time label and the scroll bar, save. The chart it opens and
 // saves is fightingLarva_easy in <dataPath>/Resources. Geometry as NGUI's: the UI Root scales 1080 units to the
 // screen's height (2 world units), so a lane (142 units) is the 0.26 world units that Note_Script drags by. On the
-// 960x540 screen the lanes are at x 374, 445, 516, 587, the play time at y 270, and a pixel up is 1/985 s later.
+// 960x540 screen the lanes are at x 374, 445, 516, 587, the play time at y 270, and a pixel up is 1/985 s later;
+// a note is touched in the 15 pixels above its time, a sausage's Upper handle 2.5 pixels around the 15th. The
+// scroll bar runs at x 920 from y 520 (the song's end, value 0) down to y 20 (its start, value 1).
 using UnityEngine;
 using static Build;
 
@@ -21,9 +23,12 @@ static partial class Scenes
 		var canvas = Go("Note_Panel", root);
 		Go("Notes", canvas);
 		var bar = Go("Scroll_Bar", root).AddComponent<UIScrollBar>();
+		bar.transform.localPosition = new Vector3(880, 0, 0);
+		bar.height = 1000;
 		var follow = canvas.AddComponent<ScrollContent>();
 		follow.bar = bar; follow.height = 59114f;
 		var thumb = Go("Thumb", bar.gameObject);
+		bar.thumb = thumb.transform;
 		thumb.AddComponent<BoxCollider>();
 		Label(thumb, "Label");
 		thumb.AddComponent<Pointer>();
@@ -72,7 +77,9 @@ static partial class Scenes
 		{
 			var u = Go("Upper", note);
 			u.transform.localPosition = new Vector3(0, 30, 0);
-			u.AddComponent<BoxCollider>().enabled = false;
+			var handle = u.AddComponent<BoxCollider>();
+			handle.size = new Vector3(142, 10, 1);
+			handle.enabled = false;
 			u.AddComponent<DragUp>();
 			u.AddComponent<Hit_to_Long>();
 		}

@@ -16,6 +16,7 @@ public static class Player
 {
 	public static GameServer Server;
 	public static BandActivity Band;
+	static GameObject pressed;
 
 	public static int Main(string[] args)
 	{
@@ -36,13 +37,20 @@ public static class Player
 		Constants.My_ID = Constants.My_Name = Constants.My_Image_Url = Constants.reg_id = null; // what a run keeps there starts empty
 		Constants.My_Friends.Clear();
 		Constants.isNewbie = false;
+		pressed = null;
 		Constants.Hardmode_Have_List = new int[11];
 		Server?.Stop();
 		Server = null;
 		string url = Environment.GetEnvironmentVariable("LARVA_SERVER");
-		if (string.IsNullOrEmpty(url)) { Server = new GameServer(); url = Server.Start(); }
+		if (string.IsNullOrEmpty(url))
+		{
+			Server = new GameServer();
+			url = Server.Start();
+			DateTime start = DateTime.Now;
+			Server.Clock = () => start.AddSeconds(Time.time); // the game's time (wait) passes on the server too
+		}
 		Constants.Base_URL = url;
-		Application.persistentDataPath = persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Larva");
+		Application.persistentDataPath = persistentDataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Larva");
 		string data = Environment.GetEnvironmentVariable("LARVA_DATA");
 		Application.dataPath = dataPath ?? (string.IsNullOrEmpty(data) ? CopyAssets() : data);
 		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "LarvaBeat"));
@@ -117,21 +125,23 @@ public static class Player
 		string[] w = System.Text.RegularExpressions.Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
 		if (w.Length == 0) return "";
 		if (w.Length > 2 && w[0] != "send" && w[0] != "mouse") w = new[] { w[0], string.Join(" ", w.Skip(1)) };
-		GameObject go = w.Length > 1 && w[0] != "wait" && !w[0].StartsWith("key") && w[0] != "mouse" ? Find(w[1]) : null;
-		if (go == null && w.Length > 1 && (w[0] == "click" || w[0] == "press" || w[0] == "release" || w[0] == "send" || w[0] == "toggle" || w[0] == "show"))
-			return "no object " + w[1] + "\n";
+		bool touch = w[0] == "click" || w[0] == "press" || w[0] == "release";
+		GameObject go = w.Length > 1 && w[0] != "wait" && !w[0].StartsWith("key") && w[0] != "mouse" ? Find(w[1])
+			: touch ? (w[0] == "release" ? pressed : UnderMouse()) : null; // with no object, a touch is where the mouse is
+		if (go == null && (touch || w[0] == "send" || w[0] == "toggle" || w[0] == "show"))
+			return "no object " + (w.Length > 1 ? w[1] : w[0] == "release" ? "pressed" : touch ? "under the mouse" : "given") + "\n";
+		if (touch && !Touchable(go)) return go.name + " is not touchable\n";
 		if (w[0].StartsWith("key") && w.Length > 1 && Input.Key(w[1]) == KeyCode.None) return "no key " + w[1] + "\n";
 		switch (w[0])
 		{
 			case "wait": Runtime.RunSeconds(Convert.ToSingle(w[1], CultureInfo.InvariantCulture)); return "";
 			case "click":
-				if (!Touchable(go)) return w[1] + " is not touchable\n";
 				go.SendMessage("OnPress", true);
 				go.SendMessage("OnPress", false);
 				go.SendMessage("OnClick");
 				break;
-			case "press": go.SendMessage("OnPress", true); break;
-			case "release": go.SendMessage("OnPress", false); break;
+			case "press": pressed = go; go.SendMessage("OnPress", true); break;
+			case "release": pressed = null; go.SendMessage("OnPress", false); break;
 			case "send": if (!Send(go, w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null)) return "no method " + w[2] + "\n"; break;
 			case "toggle": var t = go.GetComponent<UIToggle>(); if (t == null) return w[1] + " is not a toggle\n"; t.value = !t.value; break;
 			case "key": Input.SetKey(Input.Key(w[1]), true); Runtime.Frame(); Input.SetKey(Input.Key(w[1]), false); break;
@@ -165,6 +175,21 @@ public static class Player
 	{
 		var c = go.collider;
 		return go.activeInHierarchy && (c == null || c.enabled);
+	}
+
+	/// <summary>The touchable box collider under the mouse, as NGUI's UICamera finds the touched object; of several, the
+	/// one made last (drawn on top).</summary>
+	static GameObject UnderMouse()
+	{
+		if (Camera.main == null) return null;
+		Vector3 p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		return Runtime.SceneObjects.LastOrDefault(o =>
+		{
+			var c = o.GetComponent<BoxCollider>();
+			if (c == null || !Touchable(o)) return false;
+			Vector3 l = o.transform.InverseTransformPoint(p) - c.center;
+			return Mathf.Abs(l.x) <= c.size.x / 2 && Mathf.Abs(l.y) <= c.size.y / 2;
+		});
 	}
 
 	static bool Send(GameObject go, string method, string arg)

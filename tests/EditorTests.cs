@@ -43,29 +43,37 @@ public class EditorTests
 
 		Play.Do("keydown leftshift", "press note", "keyup leftshift"); // the rock at 4.50 goes
 		Assert.Equal(11, NoteCount());
-		// the sausage at 5.00 in lane 4 (screen x 587, at the middle line): dragged two lanes left and 130 px up
-		Play.Do("mouse 587 270", "press note", "mouse 437 400", "wait 0.1");
+		// a rock and a sausage in lane 1 at 5.03; the sausage, made last, is touched 5 px above the middle line at
+		// screen x 374 and dragged two lanes right and 125 px up
+		Play.Do("key q", "key u", "mouse 374 275", "press", "mouse 524 400", "wait 0.1");
 		Assert.Contains("Label \"00:05.17\"", Play.Show("Notes"));
-		Play.Do("release note");
-		Assert.Equal(2, First().Create_Pos);
-		Play.Do("mouse 437 270", "press note/Upper", "mouse 437 300", "release note/Upper");
+		Play.Do("release");
+		// the sausage at 5.00 in lane 4 (its time 33 px under the middle line): its Upper handle stretched 30 px
+		Play.Do("mouse 587 252", "press", "mouse 587 282", "release");
 		Assert.Equal(Constants.Edit_Note_Kind.Long, First().Kind);
-		Play.Do("key q", "key u", "click Save_Btn");
+		Play.Do("click Save_Btn");
 
 		string[] saved = Entries(chart);
 		Assert.Equal(13, saved.Length);
-		Assert.Matches(@"^Long:5\.16[\d]*,5\.21", saved[0]);
+		Assert.Matches(@"^Long:4\.99[\d]*,5\.04", saved[0]);
 		Assert.Matches(@"^Clang:5\.03[\d]*,1$", saved[11]);
-		Assert.Matches(@"^Hit:5\.03[\d]*,1$", saved[12]);
+		Assert.Matches(@"^Hit:5\.16[\d]*,3$", saved[12]);
 		Assert.Empty(Debug.Errors);
+
+		// the scroll bar's thumb, held while the song plays, shows the time under it (x 920, 100 px over the middle:
+		// 70% of the song) and seeks there when released
+		Play.Do("key space", "press Thumb", "mouse 920 370", "wait 0.1");
+		Assert.Contains("Label \"00:21.00\"", Play.Show("Thumb"));
+		Play.Do("release", "wait 1");
+		Assert.Contains("\"00:22.00/", Play.Show("Time_Label"));
 
 		Play.Boot(2, Path.GetDirectoryName(Path.GetDirectoryName(chart))); // the game: fightingLarva on easy
 		Play.Do("wait 0.1");
 		var loaded = ((System.Collections.Generic.List<Constants.notes_info>)typeof(Note_Manager)
 			.GetField("Note_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Player.Find("Note_Manager").GetComponent<Note_Manager>()));
 		Assert.Equal(13, loaded.Count);
-		Assert.Equal(Constants.Note_Kind.Long, loaded[2].kind);
-		Assert.Equal(5.21f, loaded[2].length, 2);
+		Assert.Equal(Constants.Note_Kind.Long, loaded[0].kind);
+		Assert.Equal(5.05f, loaded[0].length, 2);
 		Assert.Empty(Debug.Errors);
 	}
 

@@ -1,7 +1,8 @@
 // Stand-in for NGUI (the Tasharen UI kit): the widgets and layout the game's scripts use. Nothing is drawn; each
 // widget keeps what the game sets and reads (label text, sprite name and fill, colour and alpha, size, texture),
-// the progress bar, slider and scroll bar keep a value in 0..1, UIGrid lays its active children out in cells, and
-// NGUITools.AddChild instantiates a prefab under a parent (keeping Unity's "(Clone)" name, as NGUI does).
+// the progress bar, slider and scroll bar keep a value in 0..1 (a held scroll bar thumb moves it), UIGrid lays its
+// active children out in cells, and NGUITools.AddChild instantiates a prefab under a parent (keeping Unity's
+// "(Clone)" name, as NGUI does).
 using UnityEngine;
 
 /// <summary>What has an alpha: a widget or a panel (TweenAlpha fades it).</summary>
@@ -61,7 +62,28 @@ public class UIProgressBar : MonoBehaviour
 
 public class UISlider : UIProgressBar { }
 
-public class UIScrollBar : UISlider { }
+/// <summary>A vertical scroll bar, value 0 at its top and 1 at its bottom: while its thumb is held, the value follows
+/// the mouse along the bar's height (in the bar's units).</summary>
+public class UIScrollBar : UISlider
+{
+	public Transform thumb;
+	public float height;
+	bool held;
+
+	void Start() { thumb.gameObject.AddComponent<Thumb>().bar = this; }
+
+	void Update()
+	{
+		if (held) value = 0.5f - transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)).y / height;
+	}
+
+	/// <summary>NGUI's event listener on the thumb: tells the bar when the thumb is pressed and released.</summary>
+	class Thumb : MonoBehaviour
+	{
+		public UIScrollBar bar;
+		void OnPress(bool isDown) { bar.held = isDown; }
+	}
+}
 
 /// <summary>Lays out its active children one under another, a cell apart.</summary>
 public class UIGrid : MonoBehaviour
