@@ -132,7 +132,7 @@ public static class Player
 		if (go == null && (touch || w[0] == "send" || w[0] == "toggle" || w[0] == "show"))
 			return "no object " + (w.Length > 1 ? w[1] : w[0] == "release" ? "pressed" : touch ? "under the mouse" : "given") + "\n";
 		if (touch && !Touchable(go)) return go.name + " is not touchable\n";
-		if (w[0].StartsWith("key") && w.Length > 1 && Input.Key(w[1]) == KeyCode.None) return "no key " + w[1] + "\n";
+		if (w[0].StartsWith("key") && Input.Key(w[1]) == KeyCode.None) return "no key " + w[1] + "\n";
 		switch (w[0])
 		{
 			case "wait": Runtime.RunSeconds(Convert.ToSingle(w[1], CultureInfo.InvariantCulture)); return "";

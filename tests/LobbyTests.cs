@@ -50,9 +50,9 @@ public class LobbyTests
 	public void L1_sausage_countdown_refills_through_the_server()
 	{
 		Play.Boot(1);
-		DateTime start = DateTime.Now;
+		var clock = Player.Server.Clock; // the game's time, as the host sets it
 		float jump = 0;
-		Player.Server.Clock = () => start.AddSeconds(Time.time + jump); // the server's clock follows the game's
+		Player.Server.Clock = () => clock().AddSeconds(jump);
 		Play.Ask("member_expend_data", "member_id", Me, "mode", "send", "sausage", "4");
 		jump = 595;
 		Play.Do("wait 1");
