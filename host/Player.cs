@@ -21,6 +21,7 @@ public static class Player
 	public static int Main(string[] args)
 	{
 		Boot(args.Length > 0 ? Convert.ToInt32(args[0]) : 0);
+		Runtime.Frame(); // the scene's first frame (every Start) is shown before a touch or key reaches it
 		string line;
 		while (!Runtime.QuitRequested && (line = Console.ReadLine()) != null)
 			Console.Write(Do(line));
