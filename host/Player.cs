@@ -127,6 +127,7 @@ public static class Player
 		if (w.Length == 0) return "";
 		if (w.Length > 2 && w[0] != "send" && w[0] != "mouse") w = new[] { w[0], string.Join(" ", w.Skip(1)) };
 		if (w.Length < (w[0] == "mouse" || w[0] == "send" ? 3 : w[0] == "wait" || w[0].StartsWith("key") ? 2 : 1)) return w[0] + " needs more words\n";
+		if ((w[0] == "wait" || w[0] == "mouse") && w.Skip(1).Take(2).Any(x => !float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out _))) return w[0] + " needs numbers\n";
 		bool touch = w[0] == "click" || w[0] == "press" || w[0] == "release";
 		GameObject go = w.Length > 1 && w[0] != "wait" && !w[0].StartsWith("key") && w[0] != "mouse" ? Find(w[1])
 			: touch ? (w[0] == "release" ? pressed : UnderMouse()) : null; // with no object, a touch is where the mouse is

@@ -78,6 +78,18 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void Time_lines_every_half_second_are_labelled_with_their_times()
+	{
+		Boot();
+		var editor = (Action)Delegate.CreateDelegate(typeof(Action), typeof(Player).Assembly.GetType("Scenes").GetMethod("Editor", BindingFlags.NonPublic | BindingFlags.Static));
+		Runtime.RegisterScene(3, () => { editor(); Player.Find("Note_Edit_Manager").GetComponent<Note_Edit_Manager>().time_slice_facter = 0.5f; });
+		Runtime.Start(3);
+		string lines = Play.Show("Note_Panel");
+		Assert.Contains("Label \"00:00.50\"", lines);
+		Assert.Contains("Label \"00:29.50\"", lines);
+	}
+
+	[Fact]
 	public void A_saved_chart_has_one_leading_character_and_nothing_of_the_older_file()
 	{
 		string chart = Boot();

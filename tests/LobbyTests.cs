@@ -155,6 +155,13 @@ public class LobbyTests
 		Assert.StartsWith("0#3900?", Ask("member_expend_data")); // 1,100 for a Rare at +0
 		Play.Do("click Fail_Smith/Button_ok", "click Mat_Skills/Grid/1");
 		Assert.Contains("Label_percent \"65%\"", Play.Show("Smith_Info"));
+
+		Play.Ask("member_skill_delete", "member_id", Me, "skill_key", "a"); // the material is gone from the server (another phone)
+		while (new System.Random(seed).Next(0, 100) < 65) seed++;
+		UnityEngine.Random.seed = seed;
+		Play.Do("click Smith_Info/Button_ok", "click Re_Smith/Button_yes", "wait 3");
+		Assert.Contains("textbox_combined \"30/100\"", Play.Show("Fail_Smith"));
+		Assert.Null(Player.Find("Server_Loading(Clone)"));
 	}
 
 	[Fact]

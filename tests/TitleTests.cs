@@ -32,9 +32,21 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void T1_a_member_without_Band_friends_reaches_the_touch()
+	{
+		Play.Boot(0);
+		Player.Band.Friends.Clear();
+		Play.Do("wait 9", "toggle toggle1", "toggle toggle2", "wait 2", "click Band_login", "wait 4");
+		Assert.DoesNotContain("Touch [hidden]", Play.Show("UI Root"));
+		Assert.Empty(Debug.Errors);
+	}
+
+	[Fact]
 	public void T2_escape_asks_to_quit()
 	{
 		Play.Boot(0);
+		Assert.Equal("wait needs numbers\n", Play.Do("wait 1s"));
+		Assert.Equal("mouse needs numbers\n", Play.Do("mouse 10 x"));
 		Play.Do("key escape");
 		Assert.StartsWith("R_Quit", Play.Show("R_Quit"));
 		Play.Do("click Button_no");

@@ -56,12 +56,13 @@ public class Writer : MonoBehaviour
 	public void Write_Option(string value,string file_name)
 	{
 		r = GetComponent<Reader>();
+		string o_Path;
 		if (!isMobile)
-			m_Path = Application.dataPath + "/Resources";
+			o_Path = Application.dataPath + "/Resources";
 		else
-			m_Path = Application.persistentDataPath;
+			o_Path = Application.persistentDataPath;
 
-		using (var stream = new FileStream(m_Path+"/"+file_name, FileMode.OpenOrCreate, FileAccess.Write))
+		using (var stream = new FileStream(o_Path+"/"+file_name, FileMode.OpenOrCreate, FileAccess.Write))
 		{
 			// Create a BinaryWriter and write the values to the file.
 			using (var writer = new BinaryWriter(stream))

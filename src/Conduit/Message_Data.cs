@@ -91,7 +91,7 @@ public class Message_Data : MonoBehaviour {
         WWW w = new WWW(URL, wf);
         yield return w;
         print(w.text);
-        if (w.text == "5")
+        if (!string.IsNullOrEmpty(w.error) || w.text == "5")
         {
             transform.FindChild("button_take").collider.enabled = true;
         }

@@ -15,7 +15,7 @@ public class Music_Select_Panel : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(isPress){
-			transform.parent.localPosition =new Vector3(parent_Before_Pos+ (Before_Pos-cam.ScreenToViewportPoint(Input.mousePosition).x)*600,0,1000);
+			transform.parent.localPosition =new Vector3(transform.parent.localPosition.x+ (Before_Pos-cam.ScreenToWorldPoint(Input.mousePosition).x)*600,0,1000);
 			Before_Pos=cam.ScreenToWorldPoint(Input.mousePosition).x;
 		}
 	}

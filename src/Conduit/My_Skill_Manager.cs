@@ -98,7 +98,7 @@ public class My_Skill_Manager : MonoBehaviour {
 
 
         string[] split = w.text.Split('#');
-        if (split[0] == "5")
+        if (split[0] == "5" || split.Length < 3)
             yield break;
 
         string[] col = split[2].Split("&".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);

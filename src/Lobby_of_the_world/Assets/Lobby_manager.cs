@@ -3027,7 +3027,7 @@ public class Lobby_manager : MonoBehaviour
 
         string[] data = www.text.Split('#');
 
-        if (data[0] != "5")
+        if (data[0] != "5" && data.Length > 1)
         {
             string[] row = data[1].Split('?');
 
@@ -3281,7 +3281,7 @@ public class Lobby_manager : MonoBehaviour
 
         string[] data = www.text.Split('#');
 
-        if (data[0] != "5")
+        if (data[0] != "5" && data.Length > 1)
         {
             string[] row = data[1].Split('&');
 

@@ -394,7 +394,7 @@ public class Note_Manager : MonoBehaviour {
         }
         if (Input.GetKeyDown(KeyCode.X))
         {
-            Press__(new GameObject());
+            Press__(gameObject);
         }
 
         if (Input.GetKeyUp(KeyCode.Z))
@@ -403,7 +403,7 @@ public class Note_Manager : MonoBehaviour {
         }
         if (Input.GetKeyUp(KeyCode.X))
         {
-            Release(new GameObject());
+            Release(gameObject);
         }
 
         if (Input.GetKey(KeyCode.Alpha1) && !isSkill) StartCoroutine(Test_Skill(1));
@@ -1354,6 +1354,7 @@ public class Note_Manager : MonoBehaviour {
                     StartCoroutine(N_T.Oncols[i].transform.parent.GetComponent<Flying_Note>().Init_Note(0));
                     StartCoroutine(Create_Sound_eff(Sound_Eff.Sausage));
                     N_T.Oncols.Remove(N_T.Oncols[i]);
+                    i--;
                 }
             }
             else
@@ -1377,6 +1378,7 @@ public class Note_Manager : MonoBehaviour {
                     StartCoroutine(N_T.Oncols[i].transform.parent.GetComponent<Flying_Note>().Init_Note(0));
                     StartCoroutine(Create_Sound_eff(Sound_Eff.Rock));
                     N_T.Oncols.Remove(N_T.Oncols[i]);
+                    i--;
                     Effects.Eff_hit_Stone.Clear();
                     Effects.Eff_hit_Stone.Play();
                 }

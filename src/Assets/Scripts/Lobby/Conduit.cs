@@ -203,7 +203,8 @@ public class Conduit : MonoBehaviour
 		WWW www = new WWW (url, form);
 		yield return www;
 
-		string[] data = www.text.Split ('#')[1].Split ('|');
+		string[] reply = www.text.Split ('#');
+		string[] data = reply.Length > 1 && reply[0] != "5" ? reply[1].Split ('|') : new string[0];
 		for (int i = 0; i < data.Length; ++i) {
 			MyConst.Constants.Hardmode_Have_List[i] = Convert.ToInt32(data[i]);
 		}
@@ -410,9 +411,9 @@ public class Conduit : MonoBehaviour
 		yield return www;	
 		if (www.text != "5#") {
 			gameObject.GetComponent<My_Skill_Manager>().My_Skills.Add(data);
-			isSkill_add = true;
-			Destroy(obj);
 		}
+		isSkill_add = true;
+		Destroy(obj);
 	}
 	
 	public IEnumerator Skill_Del(MyConst.Constants.Skill_Data data)
@@ -428,9 +429,9 @@ public class Conduit : MonoBehaviour
 		yield return www;	
 		if (www.text != "5#") {
 			gameObject.GetComponent<My_Skill_Manager>().My_Skills.Remove(data);
-			isSkill_del = true;
-			Destroy(obj);
 		}
+		isSkill_del = true;
+		Destroy(obj);
 	}
 	
 	

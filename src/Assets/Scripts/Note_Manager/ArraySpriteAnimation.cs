@@ -69,6 +69,10 @@ public class ArraySpriteAnimation : MonoBehaviour
 		{
 			GetComponent<MeshRenderer>().enabled = true;
 		}
+		else
+		{
+			GetComponent<UITexture>().enabled = true;
+		}
 		
 		Isplaying		= true;		
 		arrayNumber = 0;
@@ -123,7 +127,11 @@ public class ArraySpriteAnimation : MonoBehaviour
 					eventEndReciever.SendMessage("SpriteEnd");
 				}
 				
-				if(isEndSprite == false)
+				if(isEndSprite == false && isNgui)
+				{
+					GetComponent<UITexture>().enabled = false;
+				}
+				else if(isEndSprite == false)
 				{
 					GetComponent<MeshRenderer>().enabled = false;	
 				}
@@ -146,10 +154,10 @@ public class ArraySpriteAnimation : MonoBehaviour
 			Vector2 scale = new Vector2();
 			scale.x	= 1.0f / CountX;
 			scale.y	= 1.0f / CountY;
-			offset.x = scale.x * number;
-			offset.y = scale.y * (number/CountX) * CountX - CountX+2;
+			offset.x = scale.x * (number%CountX);
+			offset.y = scale.y * (number/CountX);
 			
-			GetComponent<UITexture>().uvRect = new Rect(offset.x, offset.y, scale.x, 1);
+			GetComponent<UITexture>().uvRect = new Rect(offset.x, offset.y, scale.x, scale.y);
 			
 		}
 		else

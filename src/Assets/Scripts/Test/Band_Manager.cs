@@ -178,7 +178,7 @@ public class Band_Manager : MonoBehaviour {
 			}
 			print("친구 숫자 : " + MyConst.Constants.My_Friends.Count);
 			
-			string user_Keys = MyConst.Constants.My_Friends[0].Key;
+			string user_Keys = MyConst.Constants.My_Friends.Count > 0 ? MyConst.Constants.My_Friends[0].Key : "";
 			for(int i = 1; i < MyConst.Constants.My_Friends.Count; i++)
 			{
 				user_Keys += "|"+MyConst.Constants.My_Friends[i].Key;

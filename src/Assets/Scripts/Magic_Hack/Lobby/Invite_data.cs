@@ -51,6 +51,11 @@ public class Invite_data : MonoBehaviour {
 		form.AddField("to_id",Key);
 		WWW www = new WWW(url,form);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error) || www.text == "5#") {
+			GameObject.Find("Manager").GetComponent<Lobby_manager>().Common_Popup("초대 메시지를 보내지 못했습니다.");
+			Destroy (obj);
+			yield break;
+		}
 		conduit.invited_count++;
 		conduit.Total_invited_count++;
 		if(conduit.Total_invited_count >=10){

@@ -99,7 +99,7 @@ public class Long_Note : MonoBehaviour {
 		print(Start_Time + "/" + End_time);
 
         // 끝 오브젝트 콜라이더 활성화
-        my_col_E.enabled = true;
+        my_col_E.enabled = isAlive;
 	}
 	
 	//여기서부터 노트 이벤트

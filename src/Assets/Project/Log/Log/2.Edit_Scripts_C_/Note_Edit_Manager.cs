@@ -69,7 +69,7 @@ public class Note_Edit_Manager : MonoBehaviour {
         //주어진 오디오에 비례해서 라인 생성
         for (int a = 0; a < line_Count; a++)
         {
-            int line_time = a * (int)time_slice_facter;
+            float line_time = a * time_slice_facter;
             GameObject temp_Line = Instantiate(T_G_L, Vector3.zero, T_G_L.transform.rotation) as GameObject;
             temp_Line.transform.parent = temp_obj.transform;
             temp_Line.transform.localScale = Vector3.one;
