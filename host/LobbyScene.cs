@@ -1,5 +1,5 @@
-// Scene 1, the lobby (jobs L1-L6: the member's data, larva switch, skills, enhance, combine, shop); art is blank.
-// The skeleton made here (LobbyWindows.cs, called at the end, adds the windows of L7-L15 to it):
+// Scene 1, the lobby (the member's data, larva switch, skills, enhance, combine, shop); art is blank.
+// The skeleton made here (LobbyWindows.cs, called at the end, adds the other windows to it):
 //   UI Root                 Camera (MainCamera), Camera_Eff (lm.Camera_Eff)
 //   UI Root/Anchor          parent of every panel below and of the Server_Loading clones
 //   Anchor/Upper            Panel.Upper: label_Gold, label_Candy, label_sausage, label_sausage_Time (Sausage_Timer),

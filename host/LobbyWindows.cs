@@ -1,4 +1,4 @@
-// Scene 1, the lobby's other windows (jobs L7-L15): built into the lobby that LobbyScene.cs makes.
+// Scene 1, the lobby's other windows (music, challenges, mail, friends, invites, options, gifts, events): built into the lobby that LobbyScene.cs makes.
 //   UI Root (2D)            Camera (Music_Select_Panel's), Music_Panel (Panel.Music_Panel): Rotate_panel/Musics/Music_1..11
 //                           (Artist, Length, Name), Rotate_panel/Music_Select_Panel (drag), Select → Dif_Set,
 //                           Button_challenge → Challenge, Button_back → return_Music_Select
@@ -45,7 +45,7 @@ static partial class Scenes
 			"Button_event", "Event_Panel_View", "Button_tutorial", "Tutorial_View" };
 		for (int i = 0; i < mainButtons.Length; i += 2) Button(main, mainButtons[i], manager, mainButtons[i + 1]);
 
-		// L7: the music panel (a drag turns Rotate_panel; its x picks the song, 1100 a song), difficulty, item shop
+		// the music panel (a drag turns Rotate_panel; its x picks the song, 1100 a song), difficulty, item shop
 		var root2d = Go("UI Root (2D)");
 		Go("Camera", root2d).AddComponent<Camera>().enabled = false;
 		p.Music_Panel = Panel(root2d, "Music_Panel", false);
@@ -98,7 +98,7 @@ static partial class Scenes
 		lm.Cur_Select_item = Sprite(shop, "Cur_Select_item");
 		foreach (string n in new[] { "Explain", "Name", "Price" }) Label(lm.Cur_Select_item.gameObject, n);
 
-		// L8: the challenge popup and the challenge results list
+		// the challenge popup and the challenge results list
 		p.Challenge_Popup = Popup("Challenge_Popup", "Button_ok", "Challenge_Popup_Close");
 		Label(p.Challenge_Popup.gameObject, "Label");
 		Label(p.Challenge_Popup.gameObject, "Challenge_Target");
@@ -116,7 +116,7 @@ static partial class Scenes
 		cr.reward = Label(take, "Label");
 		lm.Challenge_Obj = result;
 
-		// L9: the mailbox
+		// the mailbox
 		p.Message_Panel = Popup("Message_Panel", "Button_close", "Message_Close");
 		p.Message_Grid_Panel = Panel(p.Message_Panel.gameObject, "Message_Grid_Panel");
 		Go("Grid", p.Message_Grid_Panel.gameObject).AddComponent<UIGrid>();
@@ -129,7 +129,7 @@ static partial class Scenes
 		Button(mail, "button_take", mail, "Take");
 		lm.Message_Obj = mail;
 
-		// L11: the invite window (6 Band friends a page) and its confirm popup
+		// the invite window (6 Band friends a page) and its confirm popup
 		p.Invite_Panel = Popup("Invite_Panel", "Btn_Prev", "Invite_Prev", "Btn_Next", "Invite_Next", "Button_close", "Invite_Close");
 		var inv = p.Invite_Panel.gameObject;
 		Path(inv, "Btn_Prev").AddComponent<UIButton>();
@@ -153,7 +153,7 @@ static partial class Scenes
 		p.Invite_Popup = Popup("Invite_Popup", "Button_yes", "Send_Invite_Message", "Button_no", "Invite_popup_Close");
 		Label(p.Invite_Popup.gameObject, "texbox_name");
 
-		// L12, L14: the option window (the toggles LobbyScene makes get their handlers), log out and withdraw
+		// the option window (the toggles LobbyScene makes get their handlers), log out and withdraw
 		var opt = p.Option_Panel.gameObject;
 		var ot = lm.option_toggles;
 		foreach (var t in new[] { ot.bgm_on, ot.bgm_off, ot.push_on, ot.push_off, ot.vibe_on, ot.vibe_off, ot.profile_on, ot.profile_off })
@@ -167,7 +167,7 @@ static partial class Scenes
 			new[] { "Button_logout", "Clicked_Logout" }, new[] { "Button_withdraw", "Clicked_Disconnect" }, new[] { "Button_close", "Option_Close" } })
 			Button(opt, b[0], manager, b[1]);
 
-		// L13, L15: gift box result, event, tutorial pages, the yes/no popup
+		// gift box result, event, tutorial pages, the yes/no popup
 		p.gift_Lottery = Popup("gift_Lottery", "Button_ok", "Gift_Close");
 		Label(p.gift_Lottery.gameObject, "Label");
 		p.Event_Panel = Popup("Event_Panel", "Button_close", "Event_Panel_Close");

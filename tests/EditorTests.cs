@@ -28,7 +28,7 @@ public class EditorTests
 	static Note_Script First() { return Player.Find("note").GetComponent<Note_Script>(); }
 
 	[Fact]
-	public void E1_edit_a_chart_and_save_it()
+	public void Edit_a_chart_and_save_it()
 	{
 		string chart = Boot();
 		Assert.Contains("Label \"00:28.00\"", Play.Show("Note_Panel"));

@@ -16,7 +16,7 @@ public class LobbyTests
 	static string Popup() { return Play.Show("Cant_Popup/Label") + Play.Do("click Cant_Popup/Button_ok"); }
 
 	[Fact]
-	public void L1_lobby_opens_with_the_members_data_then_news_package_and_attendance()
+	public void Lobby_opens_with_the_members_data_then_news_package_and_attendance()
 	{
 		Lobby(Skill(1010, "a"), Seed("member_skill_select", "skill_list", "a"), Seed("gift_send", "to_id", Me, "from_id", "Minji", "s_point", "1"), Money("sausage", 3));
 		string upper = Play.Show("Upper"), main = Play.Show("Main_Lobby");
@@ -47,7 +47,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L1_sausage_countdown_refills_through_the_server()
+	public void Sausage_countdown_refills_through_the_server()
 	{
 		Play.Boot(1);
 		var clock = Player.Server.Clock; // the game's time, as the host sets it
@@ -65,7 +65,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L2_larva_switch_shows_owned_and_not_owned_larvae()
+	public void Larva_switch_shows_owned_and_not_owned_larvae()
 	{
 		Lobby(Seed("member_player_update", "player_index", "201", "current_exp", "7"));
 		Play.Do("click Button_Skill", "wait 0.5", "click Next_Char");
@@ -85,7 +85,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L3_skills_list_sort_equip_unequip_refusals_and_save()
+	public void Skills_list_sort_equip_unequip_refusals_and_save()
 	{
 		Lobby(Skill(1010, "a"), Skill(1060, "b"), Skill(2010, "c"), Skill(1015, "d"), Seed("member_player_update", "player_index", "201", "current_exp", "0"));
 		Play.Do("click Button_Skill", "wait 0.5");
@@ -115,7 +115,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L4_enhance_costs_gold_raises_the_phase_and_refuses()
+	public void Enhance_costs_gold_raises_the_phase_and_refuses()
 	{
 		Lobby(Skill(1010, "a"), Skill(1020, "b"), Skill(1015, "c"), Skill(1010, "e"), Seed("member_skill_select", "skill_list", "a"), Money("gold", 1000));
 		Play.Do("click Button_Skill", "wait 0.5", "click Skills_Grid/1", "click Button_strength"); // 1015 is +5 already
@@ -165,7 +165,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L5_combine_two_plus5_skills_into_the_next_grade()
+	public void Combine_two_plus5_skills_into_the_next_grade()
 	{
 		Lobby(Skill(1015, "a"), Skill(1015, "b"), Skill(1010, "c"), Skill(1200, "d"), Money("gold", 8000));
 		Play.Do("click Button_Skill", "wait 0.5", "click Skills_Grid/0", "click Button_compositon"); // Legend
@@ -192,7 +192,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void L6_shop_candy_to_gold_and_sausages_a_larva_a_draw_and_unpaid_candy()
+	public void Shop_candy_to_gold_and_sausages_a_larva_a_draw_and_unpaid_candy()
 	{
 		Lobby(Money("candy", 120));
 		Play.Do("click Button_Shop");

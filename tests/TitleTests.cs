@@ -5,7 +5,7 @@ using Xunit;
 public class TitleTests
 {
 	[Fact]
-	public void T1_new_member_signs_in_and_touch_loads_the_lobby()
+	public void New_member_signs_in_and_touch_loads_the_lobby()
 	{
 		Play.Boot(0);
 		Play.Do("wait 9");
@@ -22,7 +22,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void T1_known_member_is_not_new()
+	public void Known_member_is_not_new()
 	{
 		Play.Boot(0);
 		Play.Ask("login", "reg_id", "band_me_01", "user_name", "Larva Player", "photo_url", " ", "registration_ids", "x");
@@ -32,7 +32,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void T1_a_member_without_Band_friends_reaches_the_touch()
+	public void A_member_without_Band_friends_reaches_the_touch()
 	{
 		Play.Boot(0);
 		Player.Band.Friends.Clear();
@@ -42,7 +42,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void T2_escape_asks_to_quit()
+	public void Escape_asks_to_quit()
 	{
 		Play.Boot(0);
 		Assert.Equal("wait needs numbers\n", Play.Do("wait 1s"));
