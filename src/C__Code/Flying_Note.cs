@@ -7,7 +7,6 @@ public class Flying_Note : MonoBehaviour {
 	public int MyLine = 0;
 	public GameObject Target;
 	Vector3 Target_pos;
-	Vector3 sssd;
 	AudioSource audio_;
 	public bool isAlive;
 	SphereCollider my_col;

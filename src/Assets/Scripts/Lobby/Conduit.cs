@@ -70,8 +70,6 @@ public class Conduit : MonoBehaviour
 	public MyConst.Constants.Finance m_Finance= new MyConst.Constants.Finance();
 	public bool isVibe = true;
 	
-	private static Dictionary<string, int> fq;
-	
 	void Awake()
 	{
 		DontDestroyOnLoad (gameObject);

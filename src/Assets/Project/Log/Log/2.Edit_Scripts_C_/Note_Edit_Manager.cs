@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 using System.IO;
 
@@ -41,10 +40,6 @@ public class Note_Edit_Manager : MonoBehaviour {
     private GameObject dir;
 
     private GameObject Note_Panel;
-
-    private static Dictionary<string, int> hk;
-    private static Dictionary<string, int> hl;
-    private static Dictionary<string, int> hm;
 
     void Awake()
     {
