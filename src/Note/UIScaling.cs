@@ -21,12 +21,12 @@ public class UIScaling : MonoBehaviour {
         if (is3D)
         {
             fov = camera.fieldOfView;
-            float factor = 1.0f / (((float)Screen.height / 540.0f * (float)960.0f) / (float)Screen.width);
+            float factor = 1.0f / (((float)Screen.height / 540.0f * 960.0f) / (float)Screen.width);
             camera.fieldOfView = fov * (1 + (1 - factor));
         }
         else
         {
-            camera.orthographicSize = ((float)Screen.height / 540.0f * (float)960.0f) / (float)Screen.width;
+            camera.orthographicSize = ((float)Screen.height / 540.0f * 960.0f) / (float)Screen.width;
         }
 
         if (Application.loadedLevel == 0)

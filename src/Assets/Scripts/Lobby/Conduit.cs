@@ -375,11 +375,11 @@ public class Conduit : MonoBehaviour
 		form.AddField ("gift_point", (m_Finance.Gift_Point+gift_point).ToString());
 		WWW www = new WWW (url, form);
 		yield return www;	
-		m_Finance.Gold = Convert.ToInt32(m_Finance.Gold + gold);
-		m_Finance.Sausage = Convert.ToInt32(m_Finance.Sausage + sausage);
-		m_Finance.Candy = Convert.ToInt32(m_Finance.Candy + candy);
-		m_Finance.Medal = Convert.ToInt32(m_Finance.Medal + medal);
-		m_Finance.Gift_Point = Convert.ToInt32(m_Finance.Gift_Point + gift_point);
+		m_Finance.Gold = m_Finance.Gold + gold;
+		m_Finance.Sausage = m_Finance.Sausage + sausage;
+		m_Finance.Candy = m_Finance.Candy + candy;
+		m_Finance.Medal = m_Finance.Medal + medal;
+		m_Finance.Gift_Point = m_Finance.Gift_Point + gift_point;
 		if( Application.loadedLevel == 1)
 		{
 			Lobby_manager m = GameObject.Find("Manager").GetComponent<Lobby_manager>();
