@@ -30,8 +30,7 @@ public class Music_Select_Panel : MonoBehaviour {
 		else{
 			float rot=transform.parent.rotation.eulerAngles.y;
 			int i=(int)rot/60;
-			float ff=rot%60;
-			if(ff>30)
+			if(rot%60>30)
 				i++;
 						
 			float q= rot+(i*60-rot);

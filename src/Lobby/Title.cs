@@ -192,7 +192,7 @@ public class Title : MonoBehaviour {
     }
     public void sound_Eff()
     {
-        GameObject tmp = Instantiate(sound_eff) as GameObject;
+        Instantiate(sound_eff);
     }
     public void Title_End()
     {

@@ -2637,8 +2637,7 @@ public class Lobby_manager : MonoBehaviour
             + (option_toggles.vibe_on.value ? "1#" : "2#")
             + (option_toggles.profile_on.value ? "1#" : "2#");
 
-        Writer writer = GetComponent<Writer>();
-        writer.Write_Option(option, "Option.txt");
+        GetComponent<Writer>().Write_Option(option, "Option.txt");
     }
 
     public void Option_Reset_for_Disconnect()
@@ -2648,8 +2647,7 @@ public class Lobby_manager : MonoBehaviour
             + (option_toggles.vibe_on.value ? "1#" : "2#")
             + "1#";
 
-        Writer writer = GetComponent<Writer>();
-        writer.Write_Option(option, "Option.txt");
+        GetComponent<Writer>().Write_Option(option, "Option.txt");
     }
 
     public void Option_VIew()
@@ -3621,13 +3619,11 @@ public class Lobby_manager : MonoBehaviour
     {
         if (ByLevel)
         {
-            Level_Compare level_compare = new Level_Compare();
-            s_manager.My_Skills.Sort(level_compare);
+            s_manager.My_Skills.Sort(new Level_Compare());
         }
         else
         {
-            Grade_Compare grade_compare = new Grade_Compare();
-            s_manager.My_Skills.Sort(grade_compare);
+            s_manager.My_Skills.Sort(new Grade_Compare());
         }
 
         if (isMy_Info)

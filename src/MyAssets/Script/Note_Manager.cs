@@ -381,8 +381,7 @@ public class Note_Manager : MonoBehaviour {
                 Note_list.Add(note_info);
             }
         }
-        m_Comparer my_comparer = new m_Comparer();
-        Note_list.Sort(my_comparer);
+        Note_list.Sort(new m_Comparer());
         yield return null;
     }
 

@@ -91,8 +91,7 @@ public class ArraySpriteAnimation : MonoBehaviour
 			arrayNumber = arrayNumber + speed * Time.deltaTime;
 			if(arrayNumber >= spriteArray.Length) arrayNumber =0;				
 			
-			int nowSpideNumber = spriteArray[(int)arrayNumber];
-			setTextureNumber(nowSpideNumber);
+			setTextureNumber(spriteArray[(int)arrayNumber]);
 			break;
 		case ePlayType.ePT_PINGPONG:
 			if( PlayFoward == 0)

@@ -319,8 +319,7 @@ public class Note_Edit_Manager : MonoBehaviour {
             }
             else
             {
-                BoxCollider temp = new_obj.GetComponent<BoxCollider>();
-                temp.enabled = true;
+                new_obj.GetComponent<BoxCollider>().enabled = true;
             }
         }
 
