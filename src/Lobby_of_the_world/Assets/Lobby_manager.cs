@@ -475,7 +475,7 @@ public class Lobby_manager : MonoBehaviour
         }
 
         Scr_Conduit.Char_num++;
-        if (Scr_Conduit.Char_num == 4)
+        if (Scr_Conduit.Char_num == Scr_Conduit.My_Char.Length)
         {
             Scr_Conduit.Char_num = 0;
         }
@@ -497,7 +497,7 @@ public class Lobby_manager : MonoBehaviour
 
         if (Scr_Conduit.Char_num < 0)
         {
-            Scr_Conduit.Char_num = 3;
+            Scr_Conduit.Char_num = Scr_Conduit.My_Char.Length - 1;
         }
         Scr_Conduit.Now_My_Char = Scr_Conduit.My_Char[Scr_Conduit.Char_num];
 
@@ -2435,7 +2435,7 @@ public class Lobby_manager : MonoBehaviour
             if (selected_item_obj.name == "Draw_Item")
             {
                 bool can_draw = false;
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < S_Items.Length; i++)
                 {
                     if (S_Items[i] == false)
                     {
@@ -2452,7 +2452,7 @@ public class Lobby_manager : MonoBehaviour
 
                 for (int i = 0; ; i++)
                 {
-                    rand = UnityEngine.Random.Range(0, 6);
+                    rand = UnityEngine.Random.Range(0, S_Items.Length);
 
                     if (!S_Items[rand])
                     {
@@ -3411,7 +3411,7 @@ public class Lobby_manager : MonoBehaviour
         {
             i_d = new Invite_data[6];
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < i_d.Length; i++)
             {
                 i_d[i] = Panel.Invite_Grid.transform.GetChild(0).FindChild((i + 1).ToString()).GetComponent<Invite_data>();
             }
@@ -3823,7 +3823,7 @@ public class Lobby_manager : MonoBehaviour
 
         Transform tr = Panel.Skill_Grid_panel.transform.GetChild(0);
         Transform tr2 = Panel.Mat_Select_window.transform.FindChild("Mat_Skills").GetChild(0);
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < My_info_Skill_Btns.Length; i++)
         {
             My_info_Skill_Btns[i] = tr.FindChild(i.ToString()).GetComponent<Skill_Btn_info>();
             Mix_Skill_Btns[i] = tr2.FindChild(i.ToString()).GetComponent<Skill_Btn_info>();
@@ -4237,7 +4237,7 @@ public class Lobby_manager : MonoBehaviour
     }
     IEnumerator _Goto_Game()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < S_Items.Length; i++)
         {
             if (items[i].text != "0")
             {

@@ -204,7 +204,7 @@ public class Note_Manager : MonoBehaviour {
         catch { Exist = false; }
         if (Exist)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Skill_Btn.Length; i++)
             {
                 if (Equiped_Skill[Conduit.Char_num * 4 + i] != null)
                 {

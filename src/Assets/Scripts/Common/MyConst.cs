@@ -82,7 +82,7 @@ public static class Constants{
 	{	Fighting_Larva,	LaCampanela,	TurkishMarch,	Bumblebee,		Canon,	Chopstick,	Destiny,	HabaneraTango,	Hokeypokey,	HungarianDance,	SwanLake	}
 	public	static	Music[]	int_to_Music = new Music[]{Music.Fighting_Larva,Music.LaCampanela,Music.TurkishMarch,Music.Bumblebee,	Music.Canon,	Music.Chopstick,Music.Destiny,Music.HabaneraTango,Music.Hokeypokey,Music.HungarianDance,	Music.SwanLake};
 	
-	public	static	int[]	Hardmode_Have_List = new int[11];
+	public	static	int[]	Hardmode_Have_List = new int[int_to_Music.Length];
 	
 	public	static	string[]	int_to_NoteFileName = new string[]{"fightingLarva",	"lacampanela",	"turkishMarch",	"bumbleBee",	"canon",	"chopStick",	"destiny",	"habaneraTango",	"hokeypokey",	"hungarianDance",	"swanLake"	};
 	public	static	string[]	int_to_Music_Name = new string[]{"힘내 라바",	"라 캄파넬라",	"터키 행진곡",	"왕벌의 비행",	"캐논",	"젓가락 행진곡",	"운명",	"하바네라 탱고",	"호키포키",	"헝가리 무곡",	"백조의 호수"	};

@@ -514,8 +514,8 @@ public class Conduit : MonoBehaviour
 		WWWForm form1 = new WWWForm ();
 		form1.AddField ("member_id", My_ID);
 
-		string[] skill_keys = new string[16];
-		for (int j=0; j<16; ++j) 
+		string[] skill_keys = new string[Equiped_Skill_List.Length];
+		for (int j=0; j<skill_keys.Length; ++j) 
 		{
 			if (Equiped_Skill_List [j] != null) {
 				skill_keys [j] = Equiped_Skill_List [j].Key;
@@ -525,7 +525,7 @@ public class Conduit : MonoBehaviour
 		}
 
 		string skill_list_str = skill_keys[0];
-		for (int k=1; k<16; ++k) {
+		for (int k=1; k<skill_keys.Length; ++k) {
 			skill_list_str +=("|"+skill_keys[k]);
 		}
 
@@ -887,7 +887,7 @@ public class Conduit : MonoBehaviour
 
 	public void Init_Btn_Data() {
 		Transform Skill_Btns = GameObject.Find ("Manager").GetComponent<Lobby_manager>().Panel.Skill_Equip.transform.FindChild ("My_info_Bg").FindChild ("Btns");
-		for(int i=0;i<4;++i)
+		for(int i=0;i<Equiped_Skill_Btns.Length;++i)
 		{
 			Equiped_Skill_Btns[i] = Skill_Btns.FindChild ("Equiped_skill_"+(i+1)).gameObject;
 			print (Char_num*4+i);
@@ -950,7 +950,7 @@ public class Conduit : MonoBehaviour
 	public void Skill_Btn_Init_By_Char_Change()
 	{
 		int index = Char_num*4;
-		for(int i=0;i<4;++i)
+		for(int i=0;i<Equiped_Skill_Btns.Length;++i)
 		{
 			if(Equiped_Skill_List[index+i] != null)
 			{
@@ -963,7 +963,7 @@ public class Conduit : MonoBehaviour
 	}
 	public int Find_data(MyConst.Constants.Skill_Data data)
 	{
-		for(int i=0;i<16;++i)
+		for(int i=0;i<Equiped_Skill_List.Length;++i)
 		{
 			if(Equiped_Skill_List[i] == data)
 				return i;

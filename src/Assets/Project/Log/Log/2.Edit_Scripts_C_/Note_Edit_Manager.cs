@@ -118,28 +118,28 @@ public class Note_Edit_Manager : MonoBehaviour {
                 new_note.transform.localScale = Vector3.one;
                 if (temp3[1] == "1")
                 {
-                    new_note.transform.localPosition = new Vector3(-212, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[0]), 0);
+                    new_note.transform.localPosition = new Vector3(-212, Dis_per_sec * System.Convert.ToSingle(temp3[0]), 0);
                     new_note.GetComponent<Note_Script>().Create_Pos = 1;
                 }
                 else if (temp3[1] == "2")
                 {
-                    new_note.transform.localPosition = new Vector3(-70, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[0]), 0);
+                    new_note.transform.localPosition = new Vector3(-70, Dis_per_sec * System.Convert.ToSingle(temp3[0]), 0);
                     new_note.GetComponent<Note_Script>().Create_Pos = 2;
                 }
                 else if (temp3[1] == "3")
                 {
-                    new_note.transform.localPosition = new Vector3(72, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[0]), 0);
+                    new_note.transform.localPosition = new Vector3(72, Dis_per_sec * System.Convert.ToSingle(temp3[0]), 0);
                     new_note.GetComponent<Note_Script>().Create_Pos = 3;
                 }
                 else if (temp3[1] == "4")
                 {
-                    new_note.transform.localPosition = new Vector3(214, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[0]), 0);
+                    new_note.transform.localPosition = new Vector3(214, Dis_per_sec * System.Convert.ToSingle(temp3[0]), 0);
                     new_note.GetComponent<Note_Script>().Create_Pos = 4;
                 }
                 else
                 {
-                    new_note.transform.localPosition = new Vector3(-70, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[0]), 0);
-                    new_note.transform.FindChild("Upper").localPosition = new Vector3(0, (59114 / audio_.clip.length) * System.Convert.ToSingle(temp3[1]) - new_note.transform.localPosition.y, 0);
+                    new_note.transform.localPosition = new Vector3(-70, Dis_per_sec * System.Convert.ToSingle(temp3[0]), 0);
+                    new_note.transform.FindChild("Upper").localPosition = new Vector3(0, Dis_per_sec * System.Convert.ToSingle(temp3[1]) - new_note.transform.localPosition.y, 0);
 
                     UISprite new_note_img = new_note.GetComponent<UISprite>();
                     new_note_img.height = 5 +  (int)new_note.transform.FindChild("Upper").localPosition.y;

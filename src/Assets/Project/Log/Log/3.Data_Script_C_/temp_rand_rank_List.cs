@@ -15,7 +15,7 @@ public class temp_rand_rank_List : MonoBehaviour {
         for (int a = 0; a < transform.childCount; a++)
         {
             // 캐릭터 4명의 사진으로 셋팅(동일 반복)
-            lists[a].transform.GetChild(0).GetComponent<UISprite>().spriteName = MyConst.Constants.Lobby_Char_sprite_names[a % 4];
+            lists[a].transform.GetChild(0).GetComponent<UISprite>().spriteName = MyConst.Constants.Lobby_Char_sprite_names[a % MyConst.Constants.Lobby_Char_sprite_names.Length];
       
 
             lists[a].transform.FindChild("Player_Name").GetComponent<UILabel>().text = "친구 " + (a + 1);
