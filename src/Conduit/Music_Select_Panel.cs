@@ -3,7 +3,6 @@ using UnityEngine;
 public class Music_Select_Panel : MonoBehaviour {
 	
 	private float Before_Pos;
-	private float parent_Before_Pos;
 	private bool isPress=false;
 	private Camera cam;
 
@@ -25,7 +24,6 @@ public class Music_Select_Panel : MonoBehaviour {
 		if(isPress){
 			Before_Pos=cam.ScreenToWorldPoint(Input.mousePosition).x;
 			transform.parent.parent.FindChild("Select").GetComponent<BoxCollider>().enabled=false;
-			parent_Before_Pos=transform.parent.localPosition.x;
 		}
 		else{
 			float rot=transform.parent.rotation.eulerAngles.y;
